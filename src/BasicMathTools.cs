@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-namespace BasicMathOperations
+namespace NorleriaUtilities
 {
     public class BasicMathTools
     {
