@@ -98,7 +98,7 @@ namespace NorleriaUtilities
 
             TempValue = Value / Divisor;
             IntPart = (int)TempValue;
-            return (TempValue - IntPart);
+            return ((TempValue - IntPart) * Divisor);
         }
 
         public static double Remainder(double Value, double Divisor)

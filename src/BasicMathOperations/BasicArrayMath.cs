@@ -2367,10 +2367,10 @@ namespace BasicMathOperations
                             ThruZero = true;
                         }
                     }
-                    else
-                    {
-                        return true;
-                    }
+                }
+                else
+                {
+                    return true;
                 }
             }
 
@@ -2885,7 +2885,7 @@ namespace BasicMathOperations
 
                 if (XnumberNonZero > 0)
                 {
-                    RMSError = RMSError / (XnumberNonZero);
+                    RMSError = Math.Sqrt(RMSError / (XnumberNonZero));
                 }
 
                 MtxCorrResult = null;
@@ -3101,7 +3101,7 @@ namespace BasicMathOperations
 
                 double[,] zeroMtx2 = new double[PolynomialOrder + 1 - numCoeffs, 1];
 
-                Success = MatrixTools.MtxInsertRows(tempMtx, zeroMtx2, 0, out tempMtx2);
+                Success = MatrixTools.MtxInsertRows(tempMtx, zeroMtx2, numCoeffs, out tempMtx2);
 
                 n = numCoeffs;
 

@@ -27,7 +27,7 @@ namespace BasicMathOperations
 			int Right_Length;
 
 			Left_Length = LeftArray.GetLength(0);
-			Right_Length = LeftArray.GetLength(0);
+			Right_Length = RightArray.GetLength(0);
 
 			// NOTE: They'll be the same length
 
@@ -130,6 +130,11 @@ namespace BasicMathOperations
 					{
 						if (tempFreq < highTemp || tempFreq >= midTemp)
 						{
+							if (tempFreq < highTemp)
+							{
+								MidHigh = 0;
+								Mid = 1;
+							}
 							gotValue2 = 0;
 							while (tempFreq >= XDataArray[Mid] && gotValue2 < XLength)
 							{
@@ -229,6 +234,11 @@ namespace BasicMathOperations
 					{
 						if (tempFreq < highTemp || tempFreq >= midTemp)
 						{
+							if (tempFreq < highTemp)
+							{
+								MidHigh = 0;
+								Mid = 1;
+							}
 							gotValue2 = 0;
 							while (tempFreq >= XDataArray[Mid] && gotValue2 < XDataLength)
 							{

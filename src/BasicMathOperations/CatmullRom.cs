@@ -293,7 +293,7 @@ namespace BasicMathOperations
 				for (int i = 0; i < Ndst; i++)
 				{
 					double d = dstXstart + i * dXdst;
-					if ((k < 2) && (Xsrc[k] < d))
+					while ((k < 2) && (Xsrc[k] < d))
 					{ k++; }
 
 					if (k == 0)
@@ -394,7 +394,7 @@ namespace BasicMathOperations
 				for (int i = 0; i < Ndst; i++)
 				{
 					double d = dstXstart + i * dXdst;
-					if ((k < 2) && (Xsrc[k] < d))
+					while ((k < 2) && (Xsrc[k] < d))
 					{ k++; }
 
 					if (k == 0)

@@ -2501,7 +2501,8 @@ namespace BasicMathOperations
                         RMatrix = null;
                         if (BArray != null)
                         {
-                            MtxReplaceColumn(BArray, TempBMatrix, iEig);
+                            MtxTranspose(TempBMatrix, out TempMatrix2);
+                            MtxReplaceColumn(BArray, TempMatrix2, iEig);
                         }
                         TempBMatrix = null;
                         TempMatrix2 = null;

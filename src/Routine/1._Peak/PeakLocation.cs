@@ -82,7 +82,6 @@ namespace BasicMathOperations
                             if (bAddToList)
                             {
                                 PeakData aPeak = new PeakData();
-                                if (!PeaksUp) foundPeakHeight = -foundPeakHeight;
                                 aPeak.PeakHeight = foundPeakHeight;
                                 aPeak.PeakLocation = foundPeakLoc;
                                 aPeak.RealPeakHeight = foundPeakHeight;

@@ -187,7 +187,7 @@ namespace BasicMathOperations
                         m1++;
                         work[n1] = (DataArray[k1 + 1] - 2.0 * DataArray[k1] + DataArray[k1 - 1]) / d1;
                         work[n1] *= 3.0;
-                        work[n1] += (-c * work[n1 - 1] / p);
+                        work[n1] = (work[n1] - c * work[n1 - 1]) / p;
                     }
                     n1++;
                     k1++;
