@@ -103,7 +103,7 @@ namespace NorleriaUtilities
 
         public static double Remainder(double Value, double Divisor)
         {
-            return (Math.IEEERemainder(Value, Divisor));
+            return (Value % Divisor);
         }
 
         // Method to order two numbers.

@@ -140,6 +140,8 @@ namespace BasicMathOperations.Tests
             Assert.Equal((-1.0, 8.0, 2, 3), (Min, Max, MinIndex, MaxIndex));
             Assert.True(BasicArrayMath.Sum(Data, out double Total));
             Assert.Equal(10, Total);
+            Assert.True(BasicArrayMath.Mean(Data, out double Average));
+            Assert.Equal(10 / 3.0, Average, 12);
             Assert.False(BasicArrayMath.MinMax(new double[] { double.NaN }, out Min, out Max, out MinIndex, out MaxIndex));
 
             double[] Line = { 3, 5, 7, 9, 11 };

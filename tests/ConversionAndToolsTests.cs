@@ -75,7 +75,7 @@ namespace BasicMathOperations.Tests
             Assert.True(BasicMathTools.IsOdd((ushort)3));
 
             Assert.Equal(1.5f, BasicMathTools.Remainder(7.5f, 2f), 5);
-            Assert.Equal(-0.5, BasicMathTools.Remainder(7.5, 2.0), 12);
+            Assert.Equal(1.5, BasicMathTools.Remainder(7.5, 2.0), 12);
 
             int Low = 5;
             int High = 2;

@@ -77,6 +77,15 @@ namespace BasicMathOperations.Tests
             // knots kept, inner halves exact for a parabola, end segments use the end knot twice
             Near(new double[] { 0, 0.3125, 1, 2.25, 4, 6.25, 9, 12.8125, 16 }, Out, 1e-12);
 
+            // beyond the knots: zeros, untouched, or the end values; the end knots themselves are kept
+            double[] Wide = { -1, -1, -1, -1, -1, -1, -1 };
+            HermiteSplines.CatmullRomSpline(0, 4, 0, 5, 1, Y, -1, 5, 0, 7, 1, Wide, HermiteSplines.OutOfRangeFilling.NoFilling);
+            Assert.Equal(new double[] { -1, 0, 1, 4, 9, 16, -1 }, Wide);
+            HermiteSplines.CatmullRomSpline(0, 4, 0, 5, 1, new double[] { 2, 1, 4, 9, 3 }, -1, 5, 0, 7, 1, Wide, HermiteSplines.OutOfRangeFilling.FillWithZero);
+            Assert.Equal(new double[] { 0, 2, 1, 4, 9, 3, 0 }, Wide);
+            HermiteSplines.CatmullRomSpline(0, 4, 0, 5, 1, new double[] { 2, 1, 4, 9, 3 }, -1, 5, 0, 7, 1, Wide, HermiteSplines.OutOfRangeFilling.FillWithLastValue);
+            Assert.Equal(new double[] { 2, 2, 1, 4, 9, 3, 3 }, Wide);
+
             float[] FloatOut = new float[9];
             HermiteSplines.CatmullRomSpline(0, 4, 0, 5, 1, new float[] { 0, 1, 4, 9, 16 }, 0, 4, 0, 9, 1, FloatOut, HermiteSplines.OutOfRangeFilling.NoFilling);
             Assert.Equal(2.25f, FloatOut[3], 5);
@@ -84,13 +93,15 @@ namespace BasicMathOperations.Tests
             // with x given the tangents are averaged slopes: a line is kept, ends included
             double[] Xs = { 0, 1, 3, 4, 6 };
             double[] Line = { 1, 3, 7, 9, 13 };
-            HermiteSplines.CatmullRomSpline(Xs, Line, -1, 7, 17, out double[] Result, HermiteSplines.OutOfRangeFilling.NoFilling);
+            HermiteSplines.CatmullRomSpline(Xs, Line, -1, 7, 17, out double[] Result, HermiteSplines.OutOfRangeFilling.FillWithLastValue);
             double[] Expected = new double[17];
             for (int i = 0; i < 17; i++)
             {
                 Expected[i] = Math.Min(13, Math.Max(1, 2 * (-1 + 0.5 * i) + 1));
             }
             Near(Expected, Result, 1e-12);
+            HermiteSplines.CatmullRomSpline(Xs, Line, -1, 7, 17, out Result, HermiteSplines.OutOfRangeFilling.FillWithZero);
+            Assert.Equal((0.0, 1.0, 13.0, 0.0), (Result[1], Result[2], Result[14], Result[15]));
             HermiteSplines.CatmullRomSpline(new float[] { 0, 1, 3, 4, 6 }, new float[] { 1, 3, 7, 9, 13 }, 0, 6, 5, out float[] FloatResult, HermiteSplines.OutOfRangeFilling.NoFilling);
             Near(new double[] { 1, 4, 7, 10, 13 }, Array.ConvertAll(FloatResult, v => (double)v), 1e-5);
 
@@ -105,10 +116,12 @@ namespace BasicMathOperations.Tests
         public void CatmullRom_TwoKnots()
         {
             // a destination starting past the last knot takes its value
-            HermiteSplines.CatmullRomSpline(new double[] { 1, 2 }, new double[] { 10, 20 }, 2.5, 4, 4, out double[] Result, HermiteSplines.OutOfRangeFilling.NoFilling);
+            HermiteSplines.CatmullRomSpline(new double[] { 1, 2 }, new double[] { 10, 20 }, 2.5, 4, 4, out double[] Result, HermiteSplines.OutOfRangeFilling.FillWithLastValue);
             Assert.Equal(new double[] { 20, 20, 20, 20 }, Result);
-            HermiteSplines.CatmullRomSpline(new float[] { 1, 2 }, new float[] { 10, 20 }, 0, 3, 7, out float[] FloatResult, HermiteSplines.OutOfRangeFilling.NoFilling);
+            HermiteSplines.CatmullRomSpline(new float[] { 1, 2 }, new float[] { 10, 20 }, 0, 3, 7, out float[] FloatResult, HermiteSplines.OutOfRangeFilling.FillWithLastValue);
             Assert.Equal(new float[] { 10, 10, 10, 15, 20, 20, 20 }, FloatResult);
+            HermiteSplines.CatmullRomSpline(new float[] { 1, 2 }, new float[] { 10, 20 }, 0, 3, 7, out FloatResult, HermiteSplines.OutOfRangeFilling.NoFilling);
+            Assert.Equal(new float[] { 0, 0, 10, 15, 20, 0, 0 }, FloatResult);
 
             double[] Out = { -1, -1, -1, -1 };
             HermiteSplines.CatmullRomSpline(1, 2, 0, 2, 1, new double[] { 10, 20 }, 0.5, 3.5, 0, 4, 1, Out, HermiteSplines.OutOfRangeFilling.FillWithZero);
@@ -203,6 +216,16 @@ namespace BasicMathOperations.Tests
             NaturalSplines.CubicNaturSpline(0, 4, 0, 2, new float[] { 0, -7, 1, -7, 4, -7, 9, -7, 16, -7 }, 0, 4, 0, 2, FloatBoth, float.MaxValue, float.MaxValue);
             Assert.Equal(2.23214286f, FloatBoth[6], 5);
             Assert.Equal(0f, FloatBoth[7]);
+
+            // the offsets pick the second value of each source pair and the second slot of each result pair
+            double[] Shifted = new double[18];
+            NaturalSplines.CubicNaturSpline(0, 4, 1, 2, new double[] { -7, 0, -7, 1, -7, 4, -7, 9, -7, 16 }, 0, 4, 1, 2, Shifted, double.MaxValue, double.MaxValue);
+            Near(Expected[..17], Shifted[1..], 1e-8);
+            Assert.Equal(0, Shifted[0]);
+            float[] FloatShifted = new float[18];
+            NaturalSplines.CubicNaturSpline(0, 4, 1, 2, new float[] { -7, 0, -7, 1, -7, 4, -7, 9, -7, 16 }, 0, 4, 1, 2, FloatShifted, float.MaxValue, float.MaxValue);
+            Assert.Equal(2.23214286f, FloatShifted[7], 5);
+            Assert.Equal(0f, FloatShifted[6]);
         }
     }
 }

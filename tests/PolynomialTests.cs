@@ -200,6 +200,11 @@ namespace BasicMathOperations.Tests
             Assert.Equal(Xs[100], SubX[0]);
             Assert.False(BasicArrayMath.AutoBaselineCorrect(ref SubX, ref SubY, 0, 51, 5, 1, 5));
 
+            // too few points for the order: no fit, so no baseline
+            double[] FewX = { 1, 2, 3 };
+            double[] FewY = { 1, 2, 3 };
+            Assert.False(BasicArrayMath.AutoBaselineCorrect(ref FewX, ref FewY, 0, 2, 1, 5, 3));
+
             double[] Rx = { 1, 2, 3 };
             double[] Ry = { 0, 5, -5 };
             Assert.True(BasicArrayMath.RemoveOutliers(ref Rx, ref Ry, new double[3], 1));

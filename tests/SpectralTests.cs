@@ -115,6 +115,15 @@ namespace BasicMathOperations.Tests
             double[] Padded = { 0, 0, 1, 1, 1, 1, 1, 1, 1, 1, 0, 0 };
             Assert.True(Apodizer.ApodizeArray(Padded, ApodizationTypes.Triangular, false, 6));
             Near(new double[] { 0, 0, 0, 0.25, 0.5, 0.75, 1, 0.75, 0.5, 0.25, 0, 0 }, Padded, 1e-12);
+
+            // a single-sided interferogram with its centreburst at the start is doubled and weighted
+            double[] FromStart = Wave(4, i => 1);
+            Assert.True(Apodizer.ApodizeArray(FromStart, ApodizationTypes.Triangular, false, 0));
+            Near(new double[] { 2, 1.5, 1, 0.5 }, FromStart, 1e-12);
+            FromStart = Wave(4, i => 1);
+            Assert.True(Apodizer.ApodizeArray(FromStart, ApodizationTypes.Norton_Beer_Weak, false, 0));
+            double U = 1 - 9 / 16.0;
+            Assert.Equal(2 * (0.384093 - 0.087577 * U + 0.703484 * U * U), FromStart[3], 12);
         }
 
         // an interferogram one point right of the stated ZPD: its phase is -2 pi k / 16

@@ -1095,7 +1095,20 @@ namespace BasicMathOperations
 
                     if (Success)
                     {
-                        DataMean = SumValue / (EndIndex - StartIndex + 1);
+                        // Sum skips NaN and infinite values, so count only the points it adds
+                        int NumSummed = 0;
+                        for (int i = StartIndex; i <= EndIndex; i++)
+                        {
+                            if (!BasicMathTools.IsNanOrInfinity(DataArray[i]))
+                            {
+                                NumSummed++;
+                            }
+                        }
+
+                        if (NumSummed > 0)
+                        {
+                            DataMean = SumValue / NumSummed;
+                        }
                     }
 
                     Success = true;
@@ -3678,6 +3691,11 @@ namespace BasicMathOperations
             }
 
             coefficients = tempCoefficients;
+
+            if (coefficients == null) // no fit worked, so there is no baseline
+            {
+                return false;
+            }
 
 
 

@@ -101,11 +101,17 @@ namespace BasicMathOperations
 
 				if (k == 0)
 				{
-					Ydst[i * dstStride + dstOffs] = Ysrc[k * srcStride + srcOffs];
+					if (filling == OutOfRangeFilling.FillWithZero && d < srcXleft)
+						Ydst[i * dstStride + dstOffs] = 0;
+					else if (filling != OutOfRangeFilling.NoFilling || d >= srcXleft)
+						Ydst[i * dstStride + dstOffs] = Ysrc[k * srcStride + srcOffs];
 				}
 				else if (k == Nsrc)
 				{
-					Ydst[i * dstStride + dstOffs] = Ysrc[(Nsrc - 1) * srcStride + srcOffs];
+					if (filling == OutOfRangeFilling.FillWithZero && d > srcXright)
+						Ydst[i * dstStride + dstOffs] = 0;
+					else if (filling != OutOfRangeFilling.NoFilling || d <= srcXright)
+						Ydst[i * dstStride + dstOffs] = Ysrc[(Nsrc - 1) * srcStride + srcOffs];
 				}
 				else
 				{
@@ -221,11 +227,17 @@ namespace BasicMathOperations
 
 				if (k == 0)
 				{
-					Ydst[i * dstStride + dstOffs] = Ysrc[k * srcStride + srcOffs];
+					if (filling == OutOfRangeFilling.FillWithZero && d < srcXleft)
+						Ydst[i * dstStride + dstOffs] = 0;
+					else if (filling != OutOfRangeFilling.NoFilling || d >= srcXleft)
+						Ydst[i * dstStride + dstOffs] = Ysrc[k * srcStride + srcOffs];
 				}
 				else if (k == Nsrc)
 				{
-					Ydst[i * dstStride + dstOffs] = Ysrc[(Nsrc - 1) * srcStride + srcOffs];
+					if (filling == OutOfRangeFilling.FillWithZero && d > srcXright)
+						Ydst[i * dstStride + dstOffs] = 0;
+					else if (filling != OutOfRangeFilling.NoFilling || d <= srcXright)
+						Ydst[i * dstStride + dstOffs] = Ysrc[(Nsrc - 1) * srcStride + srcOffs];
 				}
 				else
 				{
@@ -298,11 +310,13 @@ namespace BasicMathOperations
 
 					if (k == 0)
 					{
-						Ydst[i] = Ysrc[0];
+						if (filling == OutOfRangeFilling.FillWithLastValue || d >= Xsrc[0])
+							Ydst[i] = Ysrc[0];
 					}
 					else if (k == 2)
 					{
-						Ydst[i] = Ysrc[1];
+						if (filling == OutOfRangeFilling.FillWithLastValue)
+							Ydst[i] = Ysrc[1];
 					}
 					else
 					{
@@ -324,11 +338,13 @@ namespace BasicMathOperations
 
 				if (k == 0)
 				{
-					Ydst[i] = Ysrc[k];
+					if (filling == OutOfRangeFilling.FillWithLastValue || dt >= Xsrc[0])
+						Ydst[i] = Ysrc[k];
 				}
 				else if (k == Nsrc)
 				{
-					Ydst[i] = Ysrc[Nsrc - 1];
+					if (filling == OutOfRangeFilling.FillWithLastValue)
+						Ydst[i] = Ysrc[Nsrc - 1];
 				}
 				else
 				{
@@ -399,11 +415,13 @@ namespace BasicMathOperations
 
 					if (k == 0)
 					{
-						Ydst[i] = Ysrc[0];
+						if (filling == OutOfRangeFilling.FillWithLastValue || d >= Xsrc[0])
+							Ydst[i] = Ysrc[0];
 					}
 					else if (k == 2)
 					{
-						Ydst[i] = Ysrc[1];
+						if (filling == OutOfRangeFilling.FillWithLastValue)
+							Ydst[i] = Ysrc[1];
 					}
 					else
 					{
@@ -425,11 +443,13 @@ namespace BasicMathOperations
 
 				if (k == 0)
 				{
-					Ydst[i] = Ysrc[k];
+					if (filling == OutOfRangeFilling.FillWithLastValue || dt >= Xsrc[0])
+						Ydst[i] = Ysrc[k];
 				}
 				else if (k == Nsrc)
 				{
-					Ydst[i] = Ysrc[Nsrc - 1];
+					if (filling == OutOfRangeFilling.FillWithLastValue)
+						Ydst[i] = Ysrc[Nsrc - 1];
 				}
 				else
 				{

@@ -205,7 +205,7 @@ namespace BasicMathOperations
             if (bFoundEnd)
                 tempEnd = endIndex;     // if peak was found, the right position of the peak should be beginning with this point
             else
-                tempEnd = NumPoints - 1;   // if no peak found just go on
+                tempEnd = BaseIndex + NumPoints - 1;   // if no peak found just go on
 
 
             if (tempEnd < 0) tempEnd = 0;

@@ -231,7 +231,7 @@ namespace BasicMathOperations
                 {
                     inX[i] = (float)xx;
                     xx += xDelta;
-                    strideY[i] = inY[i *srcStride ];
+                    strideY[i] = inY[i *srcStride + srcOffs];
                 }
 
                 CubicNaturSpline(inX, strideY, dstXleft, dstXright, Ydst, deriv1, derivN);
@@ -254,7 +254,7 @@ namespace BasicMathOperations
                 
                 for (i=0;i<numOutPts;i++)
                 {
-                    Ydst[i*dstStride] = tmpdst[i];
+                    Ydst[i*dstStride + dstOffs] = tmpdst[i];
                 }
             }
             else 
@@ -269,7 +269,7 @@ namespace BasicMathOperations
                 {
                     inX[i] = (float)xx;
                     xx += xDelta;
-                    strideY[i] = inY[i *srcStride ];
+                    strideY[i] = inY[i *srcStride + srcOffs];
                 }
 
                 float[] tmpdst  = new float[numOutPts];
@@ -277,7 +277,7 @@ namespace BasicMathOperations
                 CubicNaturSpline(inX, strideY, dstXleft, dstXright, tmpdst, deriv1, derivN);
                 for (i=0;i<numOutPts;i++)
                 {
-                    Ydst[i*dstStride] = tmpdst[i];
+                    Ydst[i*dstStride + dstOffs] = tmpdst[i];
                 }
             }
         }
@@ -344,7 +344,7 @@ namespace BasicMathOperations
                 {
                     inX[i] = xx;
                     xx += xDelta;
-                    strideY[i] = inY[i *srcStride ];
+                    strideY[i] = inY[i *srcStride + srcOffs];
                 }
 
                 CubicNaturSpline(inX, strideY, dstXleft, dstXright, Ydst, deriv1, derivN);
@@ -367,7 +367,7 @@ namespace BasicMathOperations
                 
                 for (i=0;i<numOutPts;i++)
                 {
-                    Ydst[i*dstStride] = tmpdst[i];
+                    Ydst[i*dstStride + dstOffs] = tmpdst[i];
                 }
             }
             else 
@@ -382,7 +382,7 @@ namespace BasicMathOperations
                 {
                     inX[i] = xx;
                     xx += xDelta;
-                    strideY[i] = inY[i *srcStride ];
+                    strideY[i] = inY[i *srcStride + srcOffs];
                 }
 
                 double[] tmpdst  = new double[numOutPts];
@@ -390,7 +390,7 @@ namespace BasicMathOperations
                 CubicNaturSpline(inX, strideY, dstXleft, dstXright, tmpdst, deriv1, derivN);
                 for (i=0;i<numOutPts;i++)
                 {
-                    Ydst[i*dstStride] = tmpdst[i];
+                    Ydst[i*dstStride + dstOffs] = tmpdst[i];
                 }
             }
         }

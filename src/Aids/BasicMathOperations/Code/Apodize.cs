@@ -244,7 +244,7 @@ namespace BasicMathOperations
             {
                 return false;
             }
-            if (PeakLocation > 0)
+            if (PeakLocation >= 0)
             {
                 int Index = 0;
                 int WholeLength = NumPoints - PeakLocation;
@@ -284,7 +284,7 @@ namespace BasicMathOperations
             {
                 return false;
             }
-            if (PeakLocation > 0)
+            if (PeakLocation >= 0)
             {
                 int Index = 0;
                 int WholeLength = NumPoints - PeakLocation;
