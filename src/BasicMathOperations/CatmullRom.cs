@@ -101,17 +101,17 @@ namespace BasicMathOperations
 
 				if (k == 0)
 				{
-					if (filling == OutOfRangeFilling.FillWithZero && d < srcXleft)
-						Ydst[i * dstStride + dstOffs] = 0;
-					else if (filling != OutOfRangeFilling.NoFilling || d >= srcXleft)
+					if (filling == OutOfRangeFilling.FillWithLastValue || d >= srcXleft)
 						Ydst[i * dstStride + dstOffs] = Ysrc[k * srcStride + srcOffs];
+					else if (filling == OutOfRangeFilling.FillWithZero)
+						Ydst[i * dstStride + dstOffs] = 0;
 				}
 				else if (k == Nsrc)
 				{
-					if (filling == OutOfRangeFilling.FillWithZero && d > srcXright)
-						Ydst[i * dstStride + dstOffs] = 0;
-					else if (filling != OutOfRangeFilling.NoFilling || d <= srcXright)
+					if (filling == OutOfRangeFilling.FillWithLastValue || d <= srcXright)
 						Ydst[i * dstStride + dstOffs] = Ysrc[(Nsrc - 1) * srcStride + srcOffs];
+					else if (filling == OutOfRangeFilling.FillWithZero)
+						Ydst[i * dstStride + dstOffs] = 0;
 				}
 				else
 				{
@@ -227,17 +227,17 @@ namespace BasicMathOperations
 
 				if (k == 0)
 				{
-					if (filling == OutOfRangeFilling.FillWithZero && d < srcXleft)
-						Ydst[i * dstStride + dstOffs] = 0;
-					else if (filling != OutOfRangeFilling.NoFilling || d >= srcXleft)
+					if (filling == OutOfRangeFilling.FillWithLastValue || d >= srcXleft)
 						Ydst[i * dstStride + dstOffs] = Ysrc[k * srcStride + srcOffs];
+					else if (filling == OutOfRangeFilling.FillWithZero)
+						Ydst[i * dstStride + dstOffs] = 0;
 				}
 				else if (k == Nsrc)
 				{
-					if (filling == OutOfRangeFilling.FillWithZero && d > srcXright)
-						Ydst[i * dstStride + dstOffs] = 0;
-					else if (filling != OutOfRangeFilling.NoFilling || d <= srcXright)
+					if (filling == OutOfRangeFilling.FillWithLastValue || d <= srcXright)
 						Ydst[i * dstStride + dstOffs] = Ysrc[(Nsrc - 1) * srcStride + srcOffs];
+					else if (filling == OutOfRangeFilling.FillWithZero)
+						Ydst[i * dstStride + dstOffs] = 0;
 				}
 				else
 				{
