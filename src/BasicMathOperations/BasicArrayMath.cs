@@ -1869,21 +1869,21 @@ namespace BasicMathOperations
                 return false;
             }
 
-            double[,] _science = null;
-            if (!MatrixTools.MtxMultiply(_JT, _J, out _science))
+            double[,] _JTJ = null;
+            if (!MatrixTools.MtxMultiply(_JT, _J, out _JTJ))
             {
                 return false;
             }
 
 
-            double[,] _science2 = null;
-            if (!MatrixTools.MtxSquareInverse(_science, out _science2))
+            double[,] _JTJInverse = null;
+            if (!MatrixTools.MtxSquareInverse(_JTJ, out _JTJInverse))
             {
                 return false;
             }
 
             double[,] _coeffMatrix = null;
-            if (!MatrixTools.MtxMultiply(_science2, _JT, out _coeffMatrix))
+            if (!MatrixTools.MtxMultiply(_JTJInverse, _JT, out _coeffMatrix))
             {
                 return false;
             }
