@@ -184,8 +184,8 @@ namespace BasicMathOperations
             {
                 return false;
             }
-            PointsToTaper = (int)(PeakLocation * 2);
-            Backstep = 2.0 / (double)PointsToTaper;
+            PointsToTaper = PeakLocation * 2;
+            Backstep = 2.0 / PointsToTaper;
             LeadCount = 0;
             for (Index = 0; Index < PointsToTaper; Index++)
             {
@@ -248,7 +248,7 @@ namespace BasicMathOperations
             {
                 int Index = 0;
                 int WholeLength = NumPoints - PeakLocation;
-                double InvWholeLength = 1.0 / (double)WholeLength;
+                double InvWholeLength = 1.0 / WholeLength;
                 double FX = 0.0;
                 double LastX = WholeLength - 1;
                 double BN_x = 0.0;
@@ -256,7 +256,7 @@ namespace BasicMathOperations
                 FX = InvWholeLength;
                 for (Index = NumPoints - 1; Index >= PeakLocation; Index--)
                 {
-                    BN_x = InvWholeLength * (double)LastX;
+                    BN_x = InvWholeLength * LastX;
                     BN_x = 1.0 - (BN_x * BN_x);
                     FX = Coef0 + BN_x * (Coef1 + BN_x * (Coef2 + BN_x * (Coef3 +
                                 BN_x * Coef4)));
@@ -267,7 +267,7 @@ namespace BasicMathOperations
                 for (Index = PeakLocation - 1; Index >= 0; Index--)
                 {
                     LastX++;
-                    BN_x = InvWholeLength * (double)LastX;
+                    BN_x = InvWholeLength * LastX;
                     BN_x = 1.0 - (BN_x * BN_x);
                     FX = Coef0 + BN_x * (Coef1 + BN_x * (Coef2 + BN_x * (Coef3 +
                                 BN_x * Coef4)));
@@ -288,7 +288,7 @@ namespace BasicMathOperations
             {
                 int Index = 0;
                 int WholeLength = NumPoints - PeakLocation;
-                double BackStep = 1.0 / (double)WholeLength;
+                double BackStep = 1.0 / WholeLength;
                 double Value = BackStep;
 
                 for (Index = NumPoints - 1; Index >= PeakLocation; Index--)
@@ -320,7 +320,7 @@ namespace BasicMathOperations
             int WholeLength = NumPoints - PeakLocation;
             if (WholeLength != 0)
             {
-                double BackStep = (Math.PI / 2.0) / (double)WholeLength;
+                double BackStep = (Math.PI / 2.0) / WholeLength;
                 double StartPos = -(Math.PI / 2.0) + BackStep;
 
                 for (Index = NumPoints - 1; Index >= 0; Index--)
@@ -346,7 +346,7 @@ namespace BasicMathOperations
             int WholeLength = NumPoints - PeakLocation;
             if (WholeLength != 0)
             {
-                double BackStep1 = Math.PI / (double)WholeLength;
+                double BackStep1 = Math.PI / WholeLength;
                 double BackStep2 = 2.0 * BackStep1;
                 double BackStep3 = 3.0 * BackStep1;
                 double StartPos1 = (-Math.PI) + BackStep1;
@@ -384,7 +384,7 @@ namespace BasicMathOperations
             WholeLength = NumPoints - PeakLocation;
             if (WholeLength != 0)
             {
-                BackStep = Math.PI / (double)WholeLength;
+                BackStep = Math.PI / WholeLength;
                 StartPos = (-Math.PI) + BackStep;
                 for (Index = NumPoints - 1; Index >= 0; Index--)
                 {

@@ -1270,8 +1270,8 @@ namespace BasicMathOperations
 
                 if (NumActiveElements > 0)
                 {
-                    SumX /= (double)NumActiveElements;
-                    SumY /= (double)NumActiveElements;
+                    SumX /= NumActiveElements;
+                    SumY /= NumActiveElements;
                 }
 
                 for (int i = 0; i < NumElements; i++)
@@ -1293,7 +1293,7 @@ namespace BasicMathOperations
                     {
                         if (!Double.IsNaN(Data[i]))
                         {
-                            XDiff = (double)(i - SumX);
+                            XDiff = i - SumX;
                             SumXDiffSq += XDiff * XDiff;
                             SumDiffProd += XDiff * Data[i];
 
@@ -1310,7 +1310,7 @@ namespace BasicMathOperations
                     {
                         if (!Double.IsNaN(Data[i]))
                         {
-                            XDiff = (double)(i - SumX);
+                            XDiff = i - SumX;
                             Data[i] -= XDiff * Slope;
                         }
                     }
@@ -1364,7 +1364,7 @@ namespace BasicMathOperations
 
                     if (NumActiveElements > 0)
                     {
-                        SumSq /= (double)NumActiveElements;
+                        SumSq /= NumActiveElements;
                     }
 
                     Result = Math.Sqrt(SumSq);

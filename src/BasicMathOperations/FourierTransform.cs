@@ -173,7 +173,7 @@ namespace BasicMathOperations
         {
             long K;
             long M;
-            long SizeOfArray = (int)(1 << Log2Size);
+            long SizeOfArray = 1 << Log2Size;
             long BitMask;
 
             long J = BitMask = SizeOfArray / 2;
@@ -374,7 +374,7 @@ namespace BasicMathOperations
             int k, j, dim, dim2, dim4;
             double halfsin, cos1, sin1, cos2, sin2;
             double deltacos, costemp, sintemp;
-            dim = (int)(1 << Log2Size);
+            dim = 1 << Log2Size;
             if (dim > 0)
             {
                 Status = true;

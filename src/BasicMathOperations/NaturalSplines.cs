@@ -64,7 +64,7 @@ namespace BasicMathOperations
 				}
 				else /* interpolate */
 				{
-					float deltaX = (float)(inX[tInd]   - inX[tInd-1]);
+					float deltaX = inX[tInd]   - inX[tInd-1];
 					float a      = (float)((inX[tInd]  - xOut) / deltaX);
 					float b      = (float)((xOut       - inX[tInd-1]) / deltaX);
 					
@@ -133,9 +133,9 @@ namespace BasicMathOperations
 				}
 				else /* interpolate */
 				{
-					double deltaX = (double)(inX[tInd]   - inX[tInd-1]);
-					double a      = (double)((inX[tInd]  - xOut) / deltaX);
-					double b      = (double)((xOut       - inX[tInd-1]) / deltaX);
+					double deltaX = inX[tInd]   - inX[tInd-1];
+					double a      = (inX[tInd]  - xOut) / deltaX;
+					double b      = (xOut       - inX[tInd-1]) / deltaX;
 					
 					outY[i] = a   * inY[tInd-1]
 					        + b   * inY[tInd]
@@ -440,7 +440,7 @@ namespace BasicMathOperations
         {
             Ydst = new double[numOutPts];
             CubicNaturSpline(srcXleft, srcXright, 0, 1, inY, dstXleft, dstXright, 0, 1, 
-                             Ydst, (double)float.MaxValue, (double)float.MaxValue);
+                             Ydst, float.MaxValue, float.MaxValue);
         }
 
         /*******************************************************************/

@@ -355,7 +355,7 @@ namespace BasicMathOperations
             if (DataArray == null || xval == null || yval == null)
                 return bStatus;
 
-            PkLoc = (double)PeakIndex;   // always an integer value out
+            PkLoc = PeakIndex;   // always an integer value out
             PkHeight = DataArray[PeakIndex];
 
             // first check, if the peak is to far on the right or left side

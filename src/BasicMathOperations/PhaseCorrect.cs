@@ -68,7 +68,7 @@ namespace BasicMathOperations
                         deltaPhase = PhaseArray[i + 1] - PhaseArray[i];
                         if (deltaPhase > Math.PI) deltaPhase -= 2.0 * Math.PI;
                         if (deltaPhase < -Math.PI) deltaPhase += 2.0 * Math.PI;
-                        deltaPhase /= (double)innerLoop; // delta phase = (Phase_2 - Phase_1) / N
+                        deltaPhase /= innerLoop; // delta phase = (Phase_2 - Phase_1) / N
 
                         interpolPhase = PhaseArray[i];
                         for (j = 0; j < innerLoop; j++)

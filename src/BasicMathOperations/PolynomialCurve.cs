@@ -36,7 +36,7 @@ namespace BasicMathOperations
                     helpValue = 0;
                     foreach (double d in CoefficientList)
                     {
-                        data[i] += d * Math.Pow(xvalue, (double)helpValue);
+                        data[i] += d * Math.Pow(xvalue, helpValue);
                         helpValue++;
                     }
 
@@ -74,7 +74,7 @@ namespace BasicMathOperations
                     helpValue = 0;
                     foreach (double d in CoefficientList)
                     {
-                        data[i] += d * Math.Pow(xvalue, (double)helpValue);
+                        data[i] += d * Math.Pow(xvalue, helpValue);
                         helpValue++;
                     }
 
@@ -124,7 +124,7 @@ namespace BasicMathOperations
                     helpValue = 0;
                     foreach (double d in CoefficientList)
                     {
-                        YArray[i] += d * Math.Pow(xvalue, (double)helpValue);
+                        YArray[i] += d * Math.Pow(xvalue, helpValue);
                         helpValue++;
                     }
 

@@ -154,8 +154,8 @@ namespace NorleriaUtilities
         // for every double (_doubleNaN) and single (_floatNaN) we can add these
         // tests.  I added single precision because nic.dll uses this also.
 
-        private static uint NIC_NaN_C = (uint)0x7fff0000;
-        private static uint NIC_NaN_D = (uint)0x7fc00000;
+        private static uint NIC_NaN_C = 0x7fff0000;
+        private static uint NIC_NaN_D = 0x7fc00000;
         public static bool IsNaN(double x)
         {
             if ((int)x == NIC_NaN_C || Double.IsNaN(x) || Double.IsInfinity(x))
@@ -167,7 +167,7 @@ namespace NorleriaUtilities
 
         public static bool IsNaN(float x)
         {
-            if ((int)x == NIC_NaN_D || Double.IsNaN((double)x) || Double.IsInfinity((double)x))
+            if ((int)x == NIC_NaN_D || Double.IsNaN(x) || Double.IsInfinity(x))
             {
                 return (true);
             }
