@@ -53,9 +53,7 @@ namespace NorleriaUtilities
 
             // Initialize a TimeSpan object.
             TimeSpan MyTimeSpan = new TimeSpan(0, 0, 0, (int)OmnicTime, (int)(OmnicExTime * 10));
-            DateTime DateTimeResult = BeginDateTime + MyTimeSpan;
-
-            return DateTimeResult;
+            return BeginDateTime + MyTimeSpan;
         }
 
         // Method to determine if a number is odd.
@@ -142,8 +140,7 @@ namespace NorleriaUtilities
         // and a fractional part.
         public static double ModF(double Value, out double IntegerPart)
         {
-            int MyIntPart = (int)Value;
-            IntegerPart = MyIntPart;
+            IntegerPart = (int)Value;
             return Value - IntegerPart;
         }
 
