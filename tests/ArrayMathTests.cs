@@ -34,11 +34,16 @@ namespace BasicMathOperations.Tests
             Assert.Equal(new double[] { 0, 0, 7, 7, 7 }, Target);
             Assert.True(BasicArrayMath.FillArrayWithAConstant(Target, -1));
             Assert.Equal(new double[] { -1, -1, -1, -1, -1 }, Target);
+            Assert.True(BasicArrayMath.AddArrayColumns(Data, 2, 0, out Result));
+            Assert.Equal(Data, Result);
+            Assert.True(BasicArrayMath.DeleteArrayColumns(Data, 2, 0, out Result));
+            Assert.Equal(Data, Result);
 
             Assert.False(BasicArrayMath.Extract(Data, 1, 5, out Result));
             Assert.Null(Result);
             Assert.False(BasicArrayMath.AddArrayColumns(Data, 6, 1, out Result));
             Assert.False(BasicArrayMath.Insert(null, 1, 0, out Result));
+            Assert.False(BasicArrayMath.Replace(Data, 0, 1, Target, 4));
         }
 
         [Fact]
@@ -188,6 +193,9 @@ namespace BasicMathOperations.Tests
 
             double[] Short = { 1, 2, 3 };
             Assert.False(BasicArrayMath.Smooth(Short, 5));
+            double[] ShortRamp = { 1, 2, 4 };
+            Assert.False(BasicArrayMath.Derivative(ShortRamp, 1, 5, 2, 1.0));
+            Assert.Equal(new double[] { 1, 2, 4 }, ShortRamp);
             Assert.False(BasicArrayMath.Smooth(new double[20], 3, 4));
         }
 

@@ -83,6 +83,8 @@ namespace BasicMathOperations.Tests
             Assert.Equal((2, 5), (Low, High));
             Assert.Equal(0.75, BasicMathTools.ModF(3.75, out double IntegerPart), 12);
             Assert.Equal(3, IntegerPart);
+            Assert.Equal(0.25, BasicMathTools.ModF(5e9 + 0.25, out IntegerPart));
+            Assert.Equal(5e9, IntegerPart);
             BasicMathTools.SlopeIntercept(1, 3, 3, 7, out double Slope, out double Intercept);
             Assert.Equal((2.0, 1.0), (Slope, Intercept));
             Assert.True(BasicMathTools.IsNumeric("1.5e3"));

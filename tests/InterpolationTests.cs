@@ -183,6 +183,12 @@ namespace BasicMathOperations.Tests
             float[] FloatHalf = new float[3];
             NaturalSplines.CubicNaturSpline(new float[] { 0, 1, 2, 3, 4 }, new float[] { 0, 1, 4, 9, 16 }, 0.5, 2.5, FloatHalf, 0f, 8f);
             Near(new double[] { 0.25, 2.25, 6.25 }, Array.ConvertAll(FloatHalf, v => (double)v), 1e-5);
+            double[] One = new double[1];
+            NaturalSplines.CubicNaturSpline(X, Y, 2.5, 3.5, One, 0, 8);
+            Assert.Equal(6.25, One[0], 12);
+            float[] FloatOne = new float[1];
+            NaturalSplines.CubicNaturSpline(new float[] { 0, 1, 2, 3, 4 }, new float[] { 0, 1, 4, 9, 16 }, 2.5, 3.5, FloatOne, 0f, 8f);
+            Assert.Equal(6.25f, FloatOne[0], 5);
 
             Assert.True(NaturalSplines.IsFinite(1e300));
             Assert.False(NaturalSplines.IsFinite(double.NaN));

@@ -166,6 +166,8 @@ namespace BasicMathOperations.Tests
             double[,] Singular = { { 1, 2 }, { 2, 4 } };
             Assert.False(MatrixTools.MtxSquareInverse(Singular, out double[,] Inverse, out int ErrorParam));
             Assert.Equal(1, ErrorParam);
+            Assert.False(MatrixTools.PostInverse(new double[,] { { 1, 2, 3 }, { 2, 4, 6 } }, out Inverse, out ErrorParam));
+            Assert.Equal(1, ErrorParam);
             Assert.False(MatrixTools.SimpleLLS(new double[] { 1, 1, 1 }, new double[] { 1, 2, 3 }, out double Intercept, out double Slope));
         }
 

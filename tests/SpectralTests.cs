@@ -255,6 +255,9 @@ namespace BasicMathOperations.Tests
             Assert.Equal(Peak.PeakLocation, Location);
             Assert.False(PeakLocation.InterpolatePeak(Data, 0, true, 3, ref Location, ref Height));
             Assert.Equal((0.0, Data[0]), (Location, Height));
+            Assert.True(PeakLocation.InterpolatePeak(new double[] { 0, 1, 0.5 }, 1, true, 3, ref Location, ref Height));
+            Assert.Equal(7 / 6.0, Location, 12);
+            Assert.Equal(49 / 48.0, Height, 12);
 
             Assert.False(PeakLocation.FindPeaks(Data, 5, 5, 0.1, 0.02, true, out Peaks));
             Assert.False(PeakLocation.FindPeaks(Data, 0, 60, 0.1, 0.02, true, out Peaks));

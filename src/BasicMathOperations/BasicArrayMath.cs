@@ -25,6 +25,7 @@ namespace BasicMathOperations
 
             if (NewNumColumns == 0)
             {
+                ResultArray = (double[])DataArray.Clone();
                 return true;
             }
 
@@ -91,6 +92,7 @@ namespace BasicMathOperations
 
             if (NumColumnsToDelete == 0)
             {
+                ResultArray = (double[])DataArray.Clone();
                 return true;
             }
 
@@ -289,7 +291,7 @@ namespace BasicMathOperations
             int NumElements = DataArray.GetLength(0);
             int NumElementsInResult = ResultArray.GetLength(0);
 
-            if (StartIndex >= 0 && EndIndex >= 0 && StartIndex < NumElements && EndIndex < NumElements && StartIndex < NumElementsInResult && EndIndex < NumElementsInResult)
+            if (StartIndex >= 0 && EndIndex >= 0 && StartIndex < NumElements && EndIndex < NumElements && ReplaceIndex >= 0 && ReplaceIndex + Math.Abs(EndIndex - StartIndex) < NumElementsInResult)
             {
                 if (StartIndex > EndIndex)
                 {
@@ -1559,13 +1561,13 @@ namespace BasicMathOperations
                                 if (double.IsNaN(lastValue1) || double.IsInfinity(lastValue1) || double.IsNaN(dataArray[j]) || double.IsInfinity(dataArray[j]) || double.IsNaN(dataArray[j + 1]) || double.IsInfinity(dataArray[j + 1]))
                                 {
                                         lastValue1 = dataArray[j];
-                                        dataArray[j] = double.NaN;
+                                        dataCopy[j] = double.NaN;
                                 }
                                 else
                                 {
                                         lastValue2 = lastValue1;
                                         lastValue1 = dataArray[j];
-                                        dataArray[j] = (dataArray[j + 1] - lastValue2) / 2;
+                                        dataCopy[j] = (dataArray[j + 1] - lastValue2) / 2;
                                 }
                         }
                 }
@@ -1578,13 +1580,13 @@ namespace BasicMathOperations
                                 if (double.IsNaN(lastValue1) || double.IsInfinity(lastValue1) || double.IsNaN(dataArray[j]) || double.IsInfinity(dataArray[j]) || double.IsNaN(dataArray[j + 1]) || double.IsInfinity(dataArray[j + 1]))
                                 {
                                         lastValue1 = dataArray[j];
-                                        dataArray[j] = double.NaN;
+                                        dataCopy[j] = double.NaN;
                                 }
                                 else
                                 {
                                         lastValue2 = lastValue1;
                                         lastValue1 = dataArray[j];
-                                        dataArray[j] = dataArray[j + 1] - (2 * dataArray[j]) + lastValue2;
+                                        dataCopy[j] = dataArray[j + 1] - (2 * dataArray[j]) + lastValue2;
                                 }
                         }
                 }

@@ -2170,7 +2170,7 @@ namespace BasicMathOperations
             }
             if (BoolResult)
             {
-                BoolResult = MtxSquareInverse(TempMatrix1, out TempMatrix2);
+                BoolResult = MtxSquareInverse(TempMatrix1, out TempMatrix2, out ErrorParam);
             }
             if (BoolResult)
             {

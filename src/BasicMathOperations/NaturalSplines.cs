@@ -40,7 +40,7 @@ namespace BasicMathOperations
 			
 			/* iterate over out values and fill the output array */
 
-			double incXOut = (outXTo - outXFrom) / (numOutPts-1);
+			double incXOut = numOutPts > 1 ? (outXTo - outXFrom) / (numOutPts-1) : 0;
 			
 			int i    = 0;
 			int tInd = 0;			
@@ -109,7 +109,7 @@ namespace BasicMathOperations
 			
 			/* iterate over out values and fill the output array */
 
-			double incXOut = (outXTo - outXFrom) /  (numOutPts-1);
+			double incXOut = numOutPts > 1 ? (outXTo - outXFrom) /  (numOutPts-1) : 0;
 			
 			int i    = 0;
 			int tInd = 0;			

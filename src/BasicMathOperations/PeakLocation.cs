@@ -361,7 +361,7 @@ namespace BasicMathOperations
             // first check, if the peak is to far on the right or left side
             // if yes, then don't do anything
             int diffPtsHalf = (CurvePts - 1) / 2;
-            if (PeakIndex > diffPtsHalf && PeakIndex + diffPtsHalf < DataArray.GetLength(0))
+            if (PeakIndex >= diffPtsHalf && PeakIndex + diffPtsHalf < DataArray.GetLength(0))
             {
                 helpind = PeakIndex - diffPtsHalf;
                 int helpind2 = 0;

@@ -140,7 +140,7 @@ namespace NorleriaUtilities
         // and a fractional part.
         public static double ModF(double Value, out double IntegerPart)
         {
-            IntegerPart = (int)Value;
+            IntegerPart = Math.Truncate(Value);
             return Value - IntegerPart;
         }
 
